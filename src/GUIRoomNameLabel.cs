@@ -1,0 +1,19 @@
+using UnityEngine;
+using SonicBang;
+
+public class GUIRoomNameLabel : MonoBehaviour {
+    UILabel label;
+    
+    public void Start() {
+        label = GetComponent<UILabel>();
+    }   
+
+    string prev = null;
+    public void Update() {
+        if(PhotonNetwork.room != null) {
+            label.text = PhotonNetwork.room.name + "(IS_MASTER: " + PhotonNetwork.isMasterClient + ")";
+        } else {
+            label.text = "NOT IN ANY ROOM";
+        }
+    }
+}

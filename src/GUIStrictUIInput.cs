@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// GUI strict UI input.
+/// </summary>
+public class GUIStrictUIInput : UIInput {
+
+}
