@@ -22,7 +22,7 @@ public class CPUShield : CPUCharacter
     {
         base.Init();
         // The deflect particles are attached once here and replayed by Deflect.
-        effects[(int)EffectType.DEFLECT] = AttachedParticleManager.Instance.AttachParticleSystem(AttachedParticleType.Deflect, hitPoint);
+        effects[(int)ParticleType.Deflect] = AttachedParticleManager.Instance.AttachParticleSystem(AttachedParticleType.Deflect, hitPoint);
         Block();
     }
 
@@ -62,7 +62,7 @@ public class CPUShield : CPUCharacter
     public override void Deflect()
     {
         base.Deflect();
-        AttachedParticleManager.Instance.PlayParticleSystem(effects[(int)EffectType.DEFLECT]);
+        AttachedParticleManager.Instance.PlayParticleSystem(effects[(int)ParticleType.Deflect]);
     }
 
     public override void React()

@@ -3,7 +3,7 @@
  * application code and fixed icon position, orientation and test mode, Show builds a bottom
  * banner, and Hide dismisses it.
  */
-using DirectTapPluginAndroid;
+using static DirectTapPluginAndroid;
 
 public class DirectTapInterface : AdInterface
 {

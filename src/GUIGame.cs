@@ -1,5 +1,4 @@
 using UnityEngine;
-using SonicBang;
 
 public class GUIGame : MonoBehaviour {
     GUIReadyWarning readyWarning;

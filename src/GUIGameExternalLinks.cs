@@ -1,5 +1,4 @@
 using UnityEngine;
-using SonicBang;
 
 public class GUIGameExternalLinks : MonoBehaviour {
     UIButton[] buttons;

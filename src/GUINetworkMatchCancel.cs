@@ -1,5 +1,4 @@
 using UnityEngine;
-using SonicBang;
 
 public class GUINetworkMatchCancel : MonoBehaviour {
     UITweener tweener;

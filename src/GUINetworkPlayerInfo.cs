@@ -1,5 +1,4 @@
 using UnityEngine;
-using SonicBang;
 
 public class GUINetworkPlayerInfo : MonoBehaviour {
     public bool IS_TRIGGER;

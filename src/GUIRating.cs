@@ -49,7 +49,7 @@ public class GUIRating : MonoBehaviour {
 
         var minValue														= 0;
         var maxValue														= 0;
-        RatingLevels.GetRatingThresholds( rating, out minValue, out maxValue );
+        RatingLevels.GetRatingThresholds( rating, ref minValue, ref maxValue );
         this.maxValue													= (float)maxValue;
         this.minValue													= (float)minValue;
         prevValue															= rating;
@@ -79,7 +79,7 @@ public class GUIRating : MonoBehaviour {
         var minValue													= 0;
         var maxValue													= 0;
 
-        RatingLevels.GetRatingThresholds( (int)curValue, out minValue, out maxValue );
+        RatingLevels.GetRatingThresholds( (int)curValue, ref minValue, ref maxValue );
 
         this.maxValue													= (float)maxValue;
         this.minValue													= (float)minValue;

@@ -17,3 +17,8 @@ public enum CharacterControlType { PLAYER, CPU, NETWORKED }
 /// Kinds of items.
 /// </summary>
 public enum ItemType { HEALTH_PACK }
+
+/// <summary>
+/// Particle effects that are played at a place in the world.
+/// </summary>
+public enum WorldParticleType { CharacterHit, Deflect, Dirt, Gunfire, ItemHit }

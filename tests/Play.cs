@@ -1,0 +1,67 @@
+/*
+ * Runs the game as the host does, through its scene builders, with frames stepped at a fixed
+ * 1/60 s and touches fed in; and reads what the game printed.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play {
+	static StringWriter output;
+
+	// A new start of the game from the splash scene, with these player prefs lines
+	// ("key\ttype\tvalue"), and no errors left from the last test.
+	public static void Boot(params string[] prefs) {
+		Engine.Reset();
+		Engine.PrefsPath = Path.GetTempFileName();
+		File.WriteAllLines(Engine.PrefsPath, prefs);
+		Listen();
+		Scenes.Install();
+		Engine.LoadScene(Scenes.SPLASH);
+	}
+
+	// Boots a player with a name (and the given kills and rating) and plays to the arcade.
+	public static void ToArcade(int maxKills = 0, int rating = 0) {
+		Boot("nickname\tstring\tBob", "maxKills\tint\t" + maxKills, "rating\tint\t" + rating);
+		Until(() => Printed("TAP TO SHOOT"));
+		Tap();
+		Until(() => Engine.Scene == Scenes.ARCADE);
+	}
+
+	public static void Listen() {
+		output = new StringWriter();
+		Console.SetOut(output);
+	}
+
+	public static bool Printed(string text) {
+		return output.ToString().Contains(text);
+	}
+
+	public static int Count(string text) {
+		return output.ToString().Split('\n').Count(l => l.Contains(text));
+	}
+
+	public static void Frames(int n) {
+		for (int i = 0; i < n; i++) {
+			Engine.Step();
+		}
+	}
+
+	// Steps until the condition holds; fails past the limit or on a script error.
+	public static void Until(Func<bool> condition, int maxFrames = 3000) {
+		for (int i = 0; !condition(); i++) {
+			Assert.True(i < maxFrames, "timed out");
+			Engine.Step();
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	public static void Tap() {
+		Engine.Touch(TouchPhase.Began, new Vector2(360, 640));
+		Engine.Touch(TouchPhase.Ended, new Vector2(360, 640));
+	}
+}
