@@ -72,7 +72,7 @@ public static class Scenes {
 		GameObject root = Prefab(name);
 		root.AddComponent<Animator>().states = new[] {
 			new AnimatorState { name = "Idle", number = 1, from = new[] { "Dead", "Block" } },
-			new AnimatorState { name = "Shoot", number = 2, from = new[] { "Idle" }, length = 0.5f, eventTime = 0.1f, eventName = "Fire", exit = "Idle" },
+			new AnimatorState { name = "Shoot", number = 2, from = new[] { "Idle", "Block" }, length = 0.5f, eventTime = 0.1f, eventName = "Fire", exit = "Idle" },
 			new AnimatorState { name = "Hit", number = 3, from = new[] { "Idle", "Shoot" } },
 			new AnimatorState { name = "Die", number = 4, from = new[] { "Hit" }, length = 0.8f, eventTime = 0.5f, eventName = "GroundImpact", exit = "Dead" },
 			new AnimatorState { name = "Dead", number = 5 },

@@ -13,12 +13,27 @@ using Xunit;
 public static class Play {
 	static StringWriter output;
 
+	// Online play, once the tutorial is cleared, goes through a relay on a port of the tests' own.
+	static Play() {
+		if (Environment.GetEnvironmentVariable("SHOOTOUT_RELAY_PORT") == null) {
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			free.Start();
+			Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", ((System.Net.IPEndPoint)free.LocalEndpoint).Port.ToString());
+			free.Stop();
+		}
+	}
+
 	// A new start of the game from the splash scene, with these player prefs lines
 	// ("key\ttype\tvalue"), and no errors left from the last test.
 	public static void Boot(params string[] prefs) {
-		Engine.Reset();
 		Engine.PrefsPath = Path.GetTempFileName();
 		File.WriteAllLines(Engine.PrefsPath, prefs);
+		Restart();
+	}
+
+	// Starts the game again, as a new run of the program with the same prefs file.
+	public static void Restart() {
+		Engine.Reset();
 		Listen();
 		Scenes.Install();
 		Engine.LoadScene(Scenes.SPLASH);
@@ -30,12 +45,15 @@ public static class Play {
 		Until(() => Printed("TAP TO SHOOT"));
 		Tap();
 		Until(() => Engine.Scene == Scenes.ARCADE);
+		Frames(1);
 	}
 
 	public static void Listen() {
 		output = new StringWriter();
 		Console.SetOut(output);
 	}
+
+	public static string Output { get { return output.ToString(); } }
 
 	public static bool Printed(string text) {
 		return output.ToString().Contains(text);
@@ -54,7 +72,7 @@ public static class Play {
 	// Steps until the condition holds; fails past the limit or on a script error.
 	public static void Until(Func<bool> condition, int maxFrames = 3000) {
 		for (int i = 0; !condition(); i++) {
-			Assert.True(i < maxFrames, "timed out");
+			Assert.True(i < maxFrames, "timed out:\n" + output);
 			Engine.Step();
 			Assert.Empty(Engine.Errors);
 		}

@@ -45,6 +45,11 @@ public static class PhotonNetwork {
 
 	static PhotonNetwork() {
 		Engine.Frame += Dispatch;
+		Engine.Resetting += () => {
+			Disconnect();
+			inbox.Clear();
+			room = null;
+		};
 	}
 
 	// Joins the relay on this machine, or opens it when there is none yet.

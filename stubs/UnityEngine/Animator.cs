@@ -4,7 +4,8 @@
  * int parameter "State" holds its number and the current state is one it may be entered from;
  * a state with an exit goes there by itself once its clip has played. A transition lasts a few
  * frames, in which IsInTransition is true and the next state is the target. A state's animation
- * event calls its method by name on the object, as Unity's events do.
+ * event calls its method by name on the object, as Unity's events do. Each state entered is
+ * printed, as a person would see the pose.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -75,6 +76,7 @@ namespace UnityEngine {
 					next = states.First(s => s.name == Current.exit);
 				}
 				if (next != null) {
+					System.Console.WriteLine("[anim " + name + "] " + next.name);
 					nextTime = 0;
 					transitionLeft = TRANSITION_SECONDS;
 				}

@@ -22,6 +22,7 @@ namespace UnityEngine {
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
 		internal static event Action Frame;
+		internal static event Action Resetting;
 		static readonly List<Object> doomed = new List<Object>();
 		static readonly Queue<Touch> touches = new Queue<Touch>();
 		static List<Component> building;
@@ -122,6 +123,9 @@ namespace UnityEngine {
 
 		// Everything goes, prefabs and kept objects too: a new start of the game.
 		public static void Reset() {
+			if (Resetting != null) {
+				Resetting();
+			}
 			foreach (GameObject g in objects.ToArray()) {
 				Kill(g);
 			}
