@@ -1,7 +1,8 @@
 /*
  * Stand-in for Google Play Games' platform, a sign-in and leaderboard service that can't be had
- * here. Activate makes it Social.Active; signing in always succeeds; each board keeps the scores
- * reported to it in this run, and showing a board prints them, best first.
+ * here. Activate makes it Social.Active, once a run (Engine.Reset, a new start, clears it); signing
+ * in always succeeds; each board keeps the scores reported to it in this run, and showing a board
+ * prints them, best first.
  */
 using System;
 using System.Collections.Generic;
@@ -11,16 +12,14 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames {
 	public class PlayGamesPlatform : ISocialPlatform, ILocalUser {
-		static PlayGamesPlatform instance;
 		readonly Dictionary<string, List<long>> boards = new Dictionary<string, List<long>>();
 		bool authenticated;
 
 		public static PlayGamesPlatform Activate() {
-			if (instance == null) {
-				instance = new PlayGamesPlatform();
+			if (!(Social.Active is PlayGamesPlatform)) {
+				Social.Active = new PlayGamesPlatform();
 			}
-			Social.Active = instance;
-			return instance;
+			return (PlayGamesPlatform)Social.Active;
 		}
 
 		public ILocalUser localUser { get { return this; } }

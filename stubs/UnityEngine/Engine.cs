@@ -120,7 +120,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// Everything goes, prefabs and kept objects too: a new start of the game.
+		// Everything goes, prefabs, kept objects and the active social platform too: a new start of
+		// the game.
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) {
 				Kill(g);
@@ -132,6 +133,7 @@ namespace UnityEngine {
 			doomed.Clear();
 			sceneToLoad = null;
 			QuitRequested = false;
+			Social.Active = null;
 			PlayerPrefs.Reload();
 		}
 
