@@ -121,7 +121,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// Everything goes, prefabs and kept objects too: a new start of the game.
+		// Everything goes, prefabs, kept objects and the active social platform too: a new start of
+		// the game.
 		public static void Reset() {
 			if (Resetting != null) {
 				Resetting();
@@ -136,6 +137,7 @@ namespace UnityEngine {
 			doomed.Clear();
 			sceneToLoad = null;
 			QuitRequested = false;
+			Social.Active = null;
 			PlayerPrefs.Reload();
 		}
 
