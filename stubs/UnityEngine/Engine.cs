@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's player loop, the part that the host program drives. Step runs one frame:
  * pending Start calls, Update, coroutines, the built-in components (animators, particles, tweens),
- * OnGUI, then the destroys and the scene load asked for during the frame. Scenes and prefabs are
+ * OnGUI, then the destroys, the scene load asked for during the frame and the Start calls of what
+ * came on meanwhile. Scenes and prefabs are
  * built in code by the host (SceneBuilder, Asset), input comes from Touch and Keys, and an error
  * in a script is printed and kept in Errors while the frame goes on, as in Unity.
  */
@@ -62,13 +63,7 @@ namespace UnityEngine {
 			if (Frame != null) {
 				Frame();
 			}
-			Component[] live = components.Where(c => !c.destroyed && !c.gameObject.isAsset).ToArray();
-			foreach (Component c in live) {
-				if (c.awoken && !c.started && Running(c)) {
-					c.started = true;
-					Send(c, "Start");
-				}
-			}
+			Component[] live = StartPending();
 			foreach (Component c in live) {
 				if (c.started && Running(c)) {
 					Send(c, "Update");
@@ -100,6 +95,20 @@ namespace UnityEngine {
 				sceneToLoad = null;
 				LoadScene(name);
 			}
+			StartPending();
+		}
+
+		// Starts what woke or came on during the frame, so that it has started before any input
+		// reaches it, as in Unity.
+		static Component[] StartPending() {
+			Component[] live = components.Where(c => !c.destroyed && !c.gameObject.isAsset).ToArray();
+			foreach (Component c in live) {
+				if (c.awoken && !c.started && Running(c)) {
+					c.started = true;
+					Send(c, "Start");
+				}
+			}
+			return live;
 		}
 
 		// Destroys what the last scene left, except what is kept across loads, then builds the
