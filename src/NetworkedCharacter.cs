@@ -59,7 +59,9 @@ public class NetworkedCharacter : Character {
 	}
 
 	public override void NotifyWallState(bool open) {
-		base.NotifyWallState(open);
+		if(!reactionMsSet) {
+			base.NotifyWallState(open);
+		}
 		
 		if(open) {
 			if(reactionMsSet) {

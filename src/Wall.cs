@@ -131,7 +131,7 @@ public class Wall : MonoBehaviour {
 	
 	// Wait some seconds
 	IEnumerator waitCoroutine (float ms) {
-		float t = msElapsed = 0.0f;
+		float t = msElapsed = isOpen ? OPEN_MS : 0.0f;
 		while (t < ms) {
 			if (!GameManager.Instance.IsUpdatable()) {
 				yield break;
@@ -160,6 +160,7 @@ public class Wall : MonoBehaviour {
 		float secs = OPEN_MS/1000.0f;
 		while (t < 1) {
 			t += SceneManager.Dt/secs;
+			msElapsed = t * OPEN_MS;
 			
 			if (!GameManager.Instance.IsUpdatable()) {
 				yield break;
