@@ -1,0 +1,301 @@
+/*
+ * The other components src offers to a scene, each on an object; a second game, where needed, is
+ * played over the relay's protocol.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using System.Threading;
+using ExitGames.Client.DemoParticle;
+using UnityEngine;
+using Xunit;
+
+public class ComponentTests {
+	static readonly int port = new System.Random().Next(47000, 48000);
+	static StreamReader otherIn;
+	static StreamWriter otherOut;
+
+	class Effect : ImageEffectBase {
+		public Material Made => material;
+	}
+
+	static void Fresh() {
+		Engine.Reset();
+		Play.Listen();
+	}
+
+	// Steps until done, giving the network time.
+	static void Wait(Func<bool> done) {
+		for (int i = 0; !done(); i++) {
+			Assert.True(i < 500, "timed out");
+			Thread.Sleep(10);
+			Engine.Step();
+		}
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Near(Vector3 expected, Vector3 actual) {
+		Vector3 d = expected - actual;
+		Assert.True(Math.Abs(d.x) + Math.Abs(d.y) + Math.Abs(d.z) < 1e-4, actual + "");
+	}
+
+	// Connects via that port, leaving the setting as it was.
+	static void Connect(int relayPort) {
+		string was = Environment.GetEnvironmentVariable("SHOOTOUT_RELAY_PORT");
+		Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", relayPort.ToString());
+		PhotonNetwork.ConnectUsingSettings("1");
+		Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", was);
+	}
+
+	static void Talk(TcpClient other) {
+		other.ReceiveTimeout = 5000;
+		otherIn = new StreamReader(other.GetStream());
+		otherOut = new StreamWriter(other.GetStream()) { AutoFlush = true };
+	}
+
+	static void Say(string json) => otherOut.WriteLine(json);
+
+	// The next message of that kind to the other end.
+	static JsonObject Next(string op) {
+		JsonObject m;
+		do {
+			m = JsonNode.Parse(otherIn.ReadLine()).AsObject();
+		} while ((string)m["op"] != op);
+		return m;
+	}
+
+	// This game in a room with a second game; returns that one's actor id.
+	static int Room(string name) {
+		Connect(port);
+		Wait(() => PhotonNetwork.connected);
+		PhotonNetwork.CreateRoom(name, new RoomOptions { maxPlayers = 2 }, null);
+		Wait(() => PhotonNetwork.room != null);
+		Talk(new TcpClient("127.0.0.1", port));
+		int id = (int)Next("welcome")["id"];
+		Say("{\"op\":\"join\",\"room\":\"" + name + "\"}");
+		Wait(() => PhotonNetwork.room.playerCount == 2);
+		return id;
+	}
+
+	[Fact]
+	public void ServerTimeShowsTheOffsetAndFetchesAFreshOne() {
+		Fresh();
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		Connect(((IPEndPoint)server.LocalEndpoint).Port);
+		Talk(server.AcceptTcpClient());
+		Say("{\"op\":\"welcome\",\"id\":1,\"time\":" + (Environment.TickCount + 5000999) + "}");
+		new GameObject("ServerTime").AddComponent<ServerTime>();
+		Wait(() => Play.Printed("label: Time Offset: 5000"));
+		Engine.Clicked = "fetch";
+		Engine.Step();
+		Next("time");
+		Say("{\"op\":\"time\",\"time\":" + (Environment.TickCount + 9000999) + "}");
+		Wait(() => Play.Printed("label: Time Offset: 9000"));
+		server.Stop();
+	}
+
+	[Fact]
+	public void AllocatorSpawnsEverywhereAndOnClickDestroyRemoves() {
+		Fresh();
+		ManualPhotonViewAllocator alloc = new GameObject("Allocator").AddComponent<ManualPhotonViewAllocator>();
+		alloc.Prefab = Engine.Asset(new GameObject("Box"));
+		alloc.Prefab.AddComponent<OnClickDestroy>();
+		alloc.GetComponent<PhotonView>().viewID = 7;
+		Room("allocator");
+		InputToEvent.inputHitPos = new Vector3(1, 0, 2);
+		alloc.AllocateManualPhotonView();
+		JsonObject rpc = Next("rpc");
+		int id = (int)rpc["args"][0]["v"];
+		Assert.Equal("InstantiateRpc/7/true", rpc["method"] + "/" + rpc["view"] + "/" + rpc["buffered"]);
+		GameObject copy = GameObject.Find("Box(Clone)");
+		Assert.Equal(id, copy.GetPhotonView().viewID);
+		Assert.Equal(new Vector3(1, 5, 2), copy.transform.position);
+		Engine.SendMessage(copy, "OnClick");
+		rpc = Next("rpc");
+		Assert.Equal("DestroyRpc/" + id + "/true", rpc["method"] + "/" + rpc["view"] + "/" + rpc["buffered"]);
+		Engine.Step();
+		Assert.False(copy);
+		// The id is free again; with DestroyByRpc off, PhotonNetwork.Destroy.
+		alloc.AllocateManualPhotonView();
+		copy = GameObject.Find("Box(Clone)");
+		Assert.Equal(id, copy.GetPhotonView().viewID);
+		copy.GetComponent<OnClickDestroy>().DestroyByRpc = false;
+		Engine.SendMessage(copy, "OnClick");
+		Assert.Equal(id, (int)Next("destroy")["view"]);
+		Engine.Step();
+		Assert.False(copy);
+	}
+
+	[Fact]
+	public void MoveByKeysMovesOnlyTheOwnedCopy() {
+		Fresh();
+		Engine.Asset(new GameObject("Mover"), "Mover").AddComponent<MoveByKeys>();
+		int other = Room("move");
+		Say("{\"op\":\"inst\",\"prefab\":\"Mover\",\"view\":" + (other * 1000 + 1) + ",\"data\":[],\"pos\":[0,0,0],\"rot\":[0,0,0,1]}");
+		Wait(() => GameObject.Find("Mover(Clone)") != null);
+		Transform theirs = GameObject.Find("Mover(Clone)").transform;
+		Transform mine = PhotonNetwork.Instantiate("Mover", Vector3.zero, Quaternion.identity, 0, new object[0]).transform;
+		Engine.Keys.UnionWith(new[] { KeyCode.W, KeyCode.D });
+		Engine.Step();
+		Near(new Vector3(10f / 60, 0, 10f / 60), mine.position);
+		Assert.Equal(Vector3.zero, theirs.position);
+		Engine.Keys.Clear();
+		Engine.Keys.UnionWith(new[] { KeyCode.S, KeyCode.A });
+		Engine.Step();
+		Near(Vector3.zero, mine.position);
+	}
+
+	[Fact]
+	public void PointedAtInfoLabelsTheViewUnderThePointer() {
+		Fresh();
+		Connect(port);
+		Wait(() => PhotonNetwork.connected);
+		new GameObject("Info").AddComponent<PointedAtGameObjectInfo>();
+		Engine.MousePosition = new Vector3(100, 200, 0);
+		InputToEvent.goPointedAt = new GameObject("Plain");
+		PhotonView view = new GameObject("Door").AddComponent<PhotonView>();
+		view.viewID = 7;
+		view.prefix = 2;
+		Engine.Step();
+		Assert.False(Play.Printed("[gui]"));
+		InputToEvent.goPointedAt = view.gameObject;
+		Engine.Step();
+		Assert.True(Play.Printed("[gui] label at (105, 1065): ViewID 7 InstID 0 Lvl 2 scene"));
+		int id = view.viewID = view.instantiationId = PhotonNetwork.AllocateViewID();
+		Engine.Step();
+		Assert.True(Play.Printed("ViewID " + id + " InstID " + id + " Lvl 2 mine"));
+		view.viewID += 1000;
+		Engine.Step();
+		Assert.True(Play.Printed("ViewID " + (id + 1000) + " InstID " + id + " Lvl 2 owner: " + (id / 1000 + 1)));
+	}
+
+	[Fact]
+	public void OnClickLoadsASceneOrUrlAndMarkedObjectsStay() {
+		Fresh();
+		Scenes.Install();
+		GameObject kept = new GameObject("Kept"), gone = new GameObject("Gone");
+		kept.AddComponent<TestDontDestroyOnLoad>();
+		OnClickLoadSomething link = kept.AddComponent<OnClickLoadSomething>();
+		link.ResourceToLoad = Scenes.NAME_INPUT;
+		link.OnClick();
+		Engine.Step();
+		Assert.Equal(Scenes.NAME_INPUT, Engine.Scene);
+		Assert.True(kept);
+		Assert.False(gone);
+		link.ResourceTypeToLoad = OnClickLoadSomething.ResourceTypeOption.Web;
+		link.ResourceToLoad = "http://a.example/";
+		link.OnClick();
+		Assert.True(Play.Printed("[open url] http://a.example/"));
+	}
+
+	[Fact]
+	public void TimeKeeperDueAfterIntervalOrWhenSetNeverWhenDisabled() {
+		TimeKeeper k = new TimeKeeper(300);
+		Assert.False(k.ShouldExecute);
+		Thread.Sleep(350);
+		Assert.True(k.ShouldExecute);
+		k.Reset();
+		Assert.False(k.ShouldExecute);
+		k.ShouldExecute = true;
+		Assert.True(k.ShouldExecute);
+		k.IsEnabled = false;
+		Assert.False(k.ShouldExecute);
+	}
+
+	[Fact]
+	public void OpponentNameShowsAfterItsTweenAndClearsOnHide() {
+		Fresh();
+		GUIOpponentName gui = new GameObject("OpponentName").AddComponent<GUIOpponentName>();
+		GameObject sprite = new GameObject("Sprite");
+		sprite.transform.parent = gui.transform;
+		UILabel label = sprite.AddComponent<UILabel>();
+		TweenAlpha show = sprite.AddComponent<TweenAlpha>(), hide = sprite.AddComponent<TweenAlpha>();
+		hide.tweenGroup = 1;
+		show.enabled = hide.enabled = false;
+		show.duration = hide.duration = 0.1f;
+		EventDelegate.Add(show.onFinished, gui.OnShown);
+		EventDelegate.Add(hide.onFinished, gui.OnHidden);
+		Engine.Step();
+		Assert.False(gui.gameObject.activeSelf);
+		gui.Show("Rival");
+		Engine.Step();
+		Assert.Null(label.text);
+		Play.Frames(10);
+		Assert.Equal("Rival", label.text);
+		gui.Hide();
+		Assert.Equal("", label.text);
+		Play.Frames(10);
+		Assert.False(gui.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FixedLabelShowsItsTextShadowStaysGroundedSorterSetsTheQueue() {
+		Fresh();
+		UILabel label = new GameObject("Label").AddComponent<UILabel>();
+		label.gameObject.AddComponent<GUIFixedLabel>().TEXT_KEY = "GAME_OVER";
+		GameObject root = new GameObject("Bandit"), shadow = new GameObject("Shadow");
+		shadow.transform.parent = root.transform;
+		shadow.AddComponent<CharacterShadow>();
+		GameObject flame = new GameObject("Flame");
+		flame.AddComponent<ParticleSystem>();
+		Material material = flame.AddComponent<Renderer>().sharedMaterial = new Material(null);
+		flame.AddComponent<GUIParticleSorter>();
+		Engine.Step();
+		Assert.Equal("GAME OVER", label.text);
+		Assert.Equal(3010, material.renderQueue);
+		root.transform.position = new Vector3(2, 3, 1);
+		Engine.Step();
+		Near(new Vector3(2, 0.01f, 1), shadow.transform.position);
+	}
+
+	[Fact]
+	public void WorldParticlesPlayLoopAndMoveThenGo() {
+		Fresh();
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		new GameObject("Persistence");
+		new GameObject("SceneManager").AddComponent<SceneManager>();
+		SceneManager.GameSpeed = 1;
+		foreach (WorldParticleType type in Enum.GetValues(typeof(WorldParticleType))) {
+			Engine.Asset(new GameObject(type.ToString()), "Prefabs/Particles/World/" + type).AddComponent<ParticleSystem>().startLifetime = 0.1f;
+		}
+		WorldParticleManager world = new GameObject("World").AddComponent<WorldParticleManager>();
+		Engine.Step();
+		int done = 0;
+		ParticleSystem dirt = world.PlayParticleSystem(WorldParticleType.Dirt, new Vector3(1, 0, 0), () => done++);
+		ParticleSystem fire = world.LoopParticleSystem(WorldParticleType.Gunfire, Vector3.zero, 300, () => done++);
+		ParticleSystem hit = world.TranslateParticleSystem(WorldParticleType.ItemHit, Vector3.zero, new Vector3(0, 0, 4), 200, () => done++);
+		Assert.Equal(3, Play.Count("[particles]"));
+		Assert.Equal(new Vector3(1, 0, 0), dirt.transform.position);
+		Play.Frames(9);
+		Assert.False(dirt);
+		Assert.True(fire);
+		Assert.InRange(hit.transform.position.z, 2, 3.5f);
+		Play.Frames(12);
+		Assert.False(fire);
+		Assert.False(hit);
+		Assert.Equal(3, done);
+	}
+
+	[Fact]
+	public void ImageEffectOffWhenUnsupportedMakesItsMaterialOnce() {
+		Fresh();
+		Effect[] fx = new Effect[4];
+		for (int i = 0; i < 4; i++) {
+			SystemInfo.supportsImageEffects = i < 3;
+			fx[i] = new GameObject("Camera").AddComponent<Effect>();
+			fx[i].shader = i == 0 ? null : new Shader { isSupported = i != 1 };
+			Engine.Step();
+		}
+		SystemInfo.supportsImageEffects = true;
+		Assert.Equal(new[] { false, false, true, false }, fx.Select(e => e.enabled));
+		Material made = fx[2].Made;
+		Assert.Same(made, fx[2].Made);
+		Assert.Equal(HideFlags.HideAndDontSave, made.hideFlags);
+		fx[2].enabled = false;
+		Assert.False(made);
+	}
+}
