@@ -4,6 +4,11 @@
 public enum AttachedParticleType { CharacterHit, Deflect, Dirt, Gunfire, ItemHit }
 
 /// <summary>
+/// Particle effects that are played at a place in the world.
+/// </summary>
+public enum WorldParticleType { CharacterHit, Deflect, Dirt, Gunfire, ItemHit }
+
+/// <summary>
 /// Kinds of computer-controlled opponents.
 /// </summary>
 public enum CPUType { STANDARD, SHIELD }
@@ -17,8 +22,3 @@ public enum CharacterControlType { PLAYER, CPU, NETWORKED }
 /// Kinds of items.
 /// </summary>
 public enum ItemType { HEALTH_PACK }
-
-/// <summary>
-/// Particle effects that are played at a place in the world.
-/// </summary>
-public enum WorldParticleType { CharacterHit, Deflect, Dirt, Gunfire, ItemHit }
