@@ -77,7 +77,7 @@ namespace UnityEngine {
 				}
 			}
 			foreach (Component c in live) {
-				if (!c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).enabledSelf)) {
+				if (Running(c)) {
 					Catch(c.Tick);
 				}
 			}
