@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static DirectTapPluginAndroid;
@@ -138,7 +139,8 @@ public class ServiceTests {
 		Action waiting = () => heard.Add("waiting"), show = () => heard.Add("show");
 		Action<int> notPossible = c => heard.Add("not possible " + c), dismiss = c => heard.Add("dismiss " + c);
 		Action<int> failed = c => heard.Add("failed " + c);
-		Action<List<DirectTapAd>> ads = l => heard.Add(l.Count + " ads");
+		List<DirectTapAd> got = null;
+		Action<List<DirectTapAd>> ads = l => heard.Add((got = l).Count + " ads");
 		onStartWaiting += waiting; onShow += show; onShowNotPossible += notPossible;
 		onDismiss += dismiss; onFailedToReceiveAds += failed; onReceiveAds += ads;
 		try {
@@ -147,13 +149,23 @@ public class ServiceTests {
 			listener.DirectTapListenerOnShowNotPossible("2");
 			listener.DirectTapListenerOnDismiss("4");
 			listener.DirectTapListenerOnFailedToReceiveAds("2");
-			listener.DirectTapListenerOnReceiveAds("[]");
+			listener.DirectTapListenerOnReceiveAds("""
+				[{"campaignId": 7, "downloadUrl": "market://a", "campaignType": 1, "data": "d7", "impressionId": "i7",
+				  "name": "Alpha", "description": "first", "category": "Action", "packageName": "com.a", "imageUrl": "a.png",
+				  "rating": "4.5", "ratingImageUrl": "ra.png", "listScreenShotsUrl": ["a1.png", "a2.png"]},
+				 {"campaignId": 9, "downloadUrl": "market://b", "campaignType": 2, "data": "d9", "impressionId": "i9",
+				  "name": "Beta", "description": "second", "category": "Puzzle", "packageName": "com.b", "imageUrl": "b.png",
+				  "rating": "3", "ratingImageUrl": "rb.png", "listScreenShotsUrl": []}]
+				""");
 		} finally {
 			onStartWaiting -= waiting; onShow -= show; onShowNotPossible -= notPossible;
 			onDismiss -= dismiss; onFailedToReceiveAds -= failed; onReceiveAds -= ads;
 		}
-		Assert.Equal(new[] { "waiting", "show", "not possible 2", "dismiss 4", "failed 2", "0 ads" }, heard);
-		Bridged("buildListAdFromJson([])");
+		Assert.Equal(new[] { "waiting", "show", "not possible 2", "dismiss 4", "failed 2", "2 ads" }, heard);
+		Assert.Equal(new[] { "Alpha first Action com.a a.png 4.5 ra.png a1.png a2.png", "Beta second Puzzle com.b b.png 3 rb.png " },
+			got.Select(a => string.Join(" ", a.Name, a.Description, a.Category, a.PackageName, a.ImageUrl, a.Rating, a.RatingImageUrl, string.Join(" ", a.ScreenShotUrlList))));
+		got[1].Tap();
+		Bridged("buildListAdFromJson([{", "tapAds(market://b, 9, com.b, i9, 2, d9)");
 	}
 
 	[Fact]
