@@ -297,5 +297,11 @@ public class ComponentTests {
 		Assert.Equal(HideFlags.HideAndDontSave, made.hideFlags);
 		fx[2].enabled = false;
 		Assert.False(made);
+		fx[2].enabled = true;
+		made = fx[2].Made;
+		fx[2].gameObject.SetActive(false);
+		Assert.False(made);
+		fx[2].gameObject.SetActive(true);
+		Assert.True(fx[2].Made && fx[2].Made != made);
 	}
 }

@@ -89,12 +89,15 @@ namespace UnityEngine {
 			if (active == value) {
 				return;
 			}
-			active = value;
-			foreach (Component c in GetComponentsInChildren<Component>(true)) {
-				if (!value && c is Behaviour) {
-					((Behaviour)c).Disabled();
+			// Unity sends OnDisable while the object is still active.
+			if (!value) {
+				foreach (Behaviour b in GetComponentsInChildren<Behaviour>(true)) {
+					b.Disabled();
 				}
-				else if (value) {
+			}
+			active = value;
+			if (value) {
+				foreach (Component c in GetComponentsInChildren<Component>(true)) {
 					Engine.Awake(c);
 				}
 			}
