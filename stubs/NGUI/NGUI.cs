@@ -1,8 +1,9 @@
 /*
  * Stand-in for NGUI, the UI kit the scenes are made of. Nothing is drawn: a label prints its new
- * text. A button runs its onClick when it gets the OnClick message while enabled; an input runs
- * its onChange when its value changes; a tween moves its factor from 0 to 1 (or back) over its
- * duration in real time, then stops and runs its onFinished.
+ * text, a progress bar its new value to two decimals. A button runs its onClick when it gets the
+ * OnClick message while enabled; an input runs its onChange when its value changes; a tween moves
+ * its factor from 0 to 1 (or back) over its duration in real time, then stops and runs its
+ * onFinished.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -114,7 +115,20 @@ public class UIInput : MonoBehaviour {
 }
 
 public class UIProgressBar : MonoBehaviour {
-	public float value { get; set; }
+	float shown;
+	string printed = "0.00";
+
+	public float value {
+		get { return shown; }
+		set {
+			string two = value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+			if (two != printed) {
+				System.Console.WriteLine("[bar " + UILabel.Path(this) + "] " + two);
+			}
+			printed = two;
+			shown = value;
+		}
+	}
 }
 
 public abstract class UITweener : MonoBehaviour {
