@@ -28,9 +28,11 @@ public static class Scenes {
 		leanplumVariables.AddComponent<LeanplumVariableManager>();
 		hockeyApp = Prefab("HockeyAppAndroid");
 
-		foreach (AttachedParticleType type in Enum.GetValues(typeof(AttachedParticleType))) {
-			ParticleSystem ps = Prefab(type.ToString(), "Prefabs/Particles/Attached/" + type).AddComponent<ParticleSystem>();
-			ps.startLifetime = type == AttachedParticleType.CharacterHit ? 0.6f : type == AttachedParticleType.Gunfire ? 0.2f : 0.4f;
+		foreach (string kind in new[] { "Attached", "World" }) {
+			foreach (string type in Enum.GetNames(kind == "World" ? typeof(WorldParticleType) : typeof(AttachedParticleType))) {
+				ParticleSystem ps = Prefab(type, "Prefabs/Particles/" + kind + "/" + type).AddComponent<ParticleSystem>();
+				ps.startLifetime = type == "CharacterHit" ? 0.6f : type == "Gunfire" ? 0.2f : 0.4f;
+			}
 		}
 
 		player = Character("Gunslinger");

@@ -259,23 +259,22 @@ public class ComponentTests {
 		new GameObject("Persistence");
 		new GameObject("SceneManager").AddComponent<SceneManager>();
 		SceneManager.GameSpeed = 1;
-		foreach (WorldParticleType type in Enum.GetValues(typeof(WorldParticleType))) {
-			Engine.Asset(new GameObject(type.ToString()), "Prefabs/Particles/World/" + type).AddComponent<ParticleSystem>().startLifetime = 0.1f;
-		}
+		Scenes.Install();
 		WorldParticleManager world = new GameObject("World").AddComponent<WorldParticleManager>();
 		Engine.Step();
 		int done = 0;
-		ParticleSystem dirt = world.PlayParticleSystem(WorldParticleType.Dirt, new Vector3(1, 0, 0), () => done++);
-		ParticleSystem fire = world.LoopParticleSystem(WorldParticleType.Gunfire, Vector3.zero, 300, () => done++);
-		ParticleSystem hit = world.TranslateParticleSystem(WorldParticleType.ItemHit, Vector3.zero, new Vector3(0, 0, 4), 200, () => done++);
+		// The host's gunfire lasts 0.2 s.
+		ParticleSystem shot = world.PlayParticleSystem(WorldParticleType.Gunfire, new Vector3(1, 0, 0), () => done++);
+		ParticleSystem dirt = world.LoopParticleSystem(WorldParticleType.Dirt, Vector3.zero, 300, () => done++);
+		ParticleSystem hit = world.TranslateParticleSystem(WorldParticleType.ItemHit, Vector3.zero, new Vector3(0, 0, 4), 400, () => done++);
 		Assert.Equal(3, Play.Count("[particles]"));
-		Assert.Equal(new Vector3(1, 0, 0), dirt.transform.position);
-		Play.Frames(9);
-		Assert.False(dirt);
-		Assert.True(fire);
-		Assert.InRange(hit.transform.position.z, 2, 3.5f);
+		Assert.Equal(new Vector3(1, 0, 0), shot.transform.position);
+		Play.Frames(15);
+		Assert.False(shot);
+		Assert.True(dirt);
+		Assert.InRange(hit.transform.position.z, 1, 2);
 		Play.Frames(12);
-		Assert.False(fire);
+		Assert.False(dirt);
 		Assert.False(hit);
 		Assert.Equal(3, done);
 	}
