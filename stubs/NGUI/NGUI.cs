@@ -6,6 +6,7 @@
  * onFinished.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class EventDelegate {
@@ -116,16 +117,14 @@ public class UIInput : MonoBehaviour {
 
 public class UIProgressBar : MonoBehaviour {
 	float shown;
-	string printed = "0.00";
 
 	public float value {
 		get { return shown; }
 		set {
-			string two = value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-			if (two != printed) {
+			string two = value.ToString("0.00", CultureInfo.InvariantCulture);
+			if (two != shown.ToString("0.00", CultureInfo.InvariantCulture)) {
 				System.Console.WriteLine("[bar " + UILabel.Path(this) + "] " + two);
 			}
-			printed = two;
 			shown = value;
 		}
 	}
