@@ -14,7 +14,7 @@ public class NameInputBlacklist {
     /// <param name="inputValue">Input value.</param>
     public static bool CheckRegex( string inputValue ) {
         var regexFile													= (TextAsset)Resources.Load( "Text/NameInputBlacklist/Regex" );
-        var regexArray													= regexFile.text.Split( new string[] { System.Environment.NewLine }, System.StringSplitOptions.None );
+        var regexArray													= regexFile.text.Split( new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries );
 
         for (int i = 0, n = regexArray.Length; i < n; i++ ) {
             if ( Regex.IsMatch( inputValue, regexArray[i] ) ) {
@@ -32,7 +32,7 @@ public class NameInputBlacklist {
     /// <param name="inputValue">Input value.</param>
     public static bool CheckBlockedWords( string inputValue ) {
         var blockedWordsFile											= (TextAsset)Resources.Load( "Text/NameInputBlacklist/BlockedWords" );
-        var blockedWordsArray = blockedWordsFile.text.Split( new string[] { System.Environment.NewLine }, System.StringSplitOptions.None );
+        var blockedWordsArray = blockedWordsFile.text.Split( new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries );
 
         for (int i = 0, n = blockedWordsArray.Length; i < n; i++ ) {
             if ( inputValue.Contains( blockedWordsArray[i] ) ) {

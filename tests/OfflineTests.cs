@@ -42,6 +42,7 @@ public class OfflineTests {
 		Play.Until(() => Engine.Scene == Scenes.NAME_INPUT && GameObject.Find("ScreenFader") == null);
 		UIInput input = GameObject.Find("InputField").GetComponent<UIInput>();
 		UIButton confirm = GameObject.Find("ConfirmButton").GetComponent<UIButton>();
+		// The word list's lines end in CRLF, and both lists end with a line break.
 		input.value = "big jerk";
 		Assert.False(confirm.isEnabled);
 		input.value = "Bob\u301c\n";
