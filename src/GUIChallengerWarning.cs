@@ -67,7 +67,7 @@ public class GUIChallengerWarning : MonoBehaviour {
 
 			clientSent = GameManager.Instance.SendClientReady();
             shownWarning = true;
-            if(ready) {
+            if(clientSent && ready) {
 				MoveOn();
 			} else if(GameManager.Instance.IsPreparingNetworkMatch()) {
 				GUIGame.Instance.ShowPleaseWait();

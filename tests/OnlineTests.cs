@@ -182,6 +182,29 @@ public class OnlineTests : IDisposable {
 	}
 
 	[Fact]
+	public void ClientWhoseReadyCannotGoOutYetWaitsEvenWhenTheMasterIsReady() {
+		using (Peer eve = Guest()) {
+			Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
+			WinRound();
+			Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
+			// Eve's relay and wall times come before Bob's warning has shown, and the relay goes again.
+			int view = eve.Id * 1000 + 1;
+			eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+			eve.Rpc(view, "RPC_SendFixedTimes", Enumerable.Repeat(3000, 20).ToArray());
+			eve.Send("destroy", "view", view);
+			Wait(() => Play.Printed("Received RPC: SendFixedTimes") && !PhotonManager.Instance.RpcRelay);
+			Play.Until(() => Play.Printed("[sound] NewChallenger"));
+			Play.Frames(90);
+			Assert.True(GameManager.Instance.IsPreparingNetworkMatch());
+			Assert.Null(eve.Find("rpc", "RPC_ClientReady"));
+			// Her next relay takes Bob's ready, and the duel starts.
+			eve.Send("inst", "prefab", "RPCRelay", "view", view + 1, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+			eve.Next("rpc", "RPC_ClientReady");
+			Play.Until(() => GameManager.Instance.IsUpdatable());
+		}
+	}
+
+	[Fact]
 	public void LeavingCancelsOnlyANetworkedMatchBeingPreparedShownOrPlayed() {
 		Play.ToArcade();
 		GameManager game = GameManager.Instance;
