@@ -39,7 +39,7 @@ public class PlayerMananger : MonoBehaviour {
 
 	public void Init () {
 		health = INITIAL_HEALTH;
-		totalKills = networkedKills = 0;
+		totalKills = cpuKills = networkedKills = 0;
 	}
 
 	// Decrement player health.
