@@ -101,10 +101,10 @@ public enum CloudServerRegion { EU, US, Asia, Japan }
 public enum LobbyType : byte
 {
     /// <summary>This lobby is the default lobby.</summary>
-    Default = 1,
+    Default = 0,
 
     /// <summary>
-    /// The lobby values start at 1, not 0, with Default at 1 and this one at 2.
+    /// The lobby values are the server's, with Default at 0 and this one at 2.
     /// </summary>
     SqlLobby = 2
 }
