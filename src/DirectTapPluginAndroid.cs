@@ -416,20 +416,20 @@ public class DirectTapPluginAndroid: MonoBehaviour
     public void DirectTapListenerOnShowNotPossibleOnFinish(string cause)
     {
         Debug.Log ("DIRECTTAP_UNITY Wrapper called onShowNotPossible in finish context : cause [" + cause + "]");
-        // The cause is first reported to onShowNotPossible, with 0 as the fallback. Any exception
-        // in the try, whether from parsing or from a subscriber, lands in the catch, which raises
-        // the event again with the fallback.
+        // The cause is reported to onShowNotPossible, with 0 as the fallback when it does not parse.
         if (onShowNotPossible != null)
         {
+            int parsedCause;
             try
             {
-                onShowNotPossible (Convert.ToInt32(cause));
+                parsedCause = Convert.ToInt32(cause);
             }   
             catch 
             {
                 Debug.Log("DIRECTTAP_UNITY Wrapper sends an incorrect cause ["+cause+"]");
-                onShowNotPossible(DirectTapPluginAndroid.ShowErrorNoApplication);
+                parsedCause = DirectTapPluginAndroid.ShowErrorNoApplication;
             }
+            onShowNotPossible(parsedCause);
         }
 
         // Quitting is the default. It is skipped only when isQuitOnShowNotPossible exists, the
@@ -457,15 +457,17 @@ public class DirectTapPluginAndroid: MonoBehaviour
         // Same parsing and fallback as the finish variant, but it never quits the application.
         if (onShowNotPossible != null)
         {
+            int parsedCause;
             try
             {
-                onShowNotPossible (Convert.ToInt32(cause));
+                parsedCause = Convert.ToInt32(cause);
             }   
             catch 
             {
                 Debug.Log("DIRECTTAP_UNITY Wrapper sends an incorrect cause ["+cause+"]");
-                onShowNotPossible(DirectTapPluginAndroid.ShowErrorNoApplication);
+                parsedCause = DirectTapPluginAndroid.ShowErrorNoApplication;
             }
+            onShowNotPossible(parsedCause);
         }
     }
     
@@ -474,15 +476,17 @@ public class DirectTapPluginAndroid: MonoBehaviour
         // Parses the dismiss cause. If parsing fails, subscribers get DismissCloseButton.
         if (onDismiss != null)
         {
+            int parsedCause;
             try
             {
-                onDismiss(Convert.ToInt32(cause));
+                parsedCause = Convert.ToInt32(cause);
             }   
             catch 
             {
                 Debug.Log("DIRECTTAP_UNITY Wrapper sends an incorrect cause ["+cause+"]");
-                onDismiss(DirectTapPluginAndroid.DismissCloseButton);
+                parsedCause = DirectTapPluginAndroid.DismissCloseButton;
             }
+            onDismiss(parsedCause);
         }
     }
     
@@ -501,8 +505,11 @@ public class DirectTapPluginAndroid: MonoBehaviour
             List<DirectTapAd> unityDirectTapAds = new List<DirectTapAd> ();
             int size = listAndroidDirectTapAd.Call<int>("size");
             for (int i = 0; i<size; i++) {
-                unityDirectTapAds.Add(new DirectTapAd(listAndroidDirectTapAd.Call<AndroidJavaObject>("get", i)));
+                AndroidJavaObject androidDirectTapAd = listAndroidDirectTapAd.Call<AndroidJavaObject>("get", i);
+                unityDirectTapAds.Add(new DirectTapAd(androidDirectTapAd));
+                androidDirectTapAd.Dispose();
             }
+            listAndroidDirectTapAd.Dispose();
             onReceiveAds (unityDirectTapAds);
         }
     }
@@ -560,6 +567,7 @@ public class DirectTapPluginAndroid: MonoBehaviour
             {
                 ScreenShotUrlList.Add(androidScreenShotUrlList.Call<string>("get", i));
             }            
+            androidScreenShotUrlList.Dispose();
         }
 
         public void Tap()

@@ -11,7 +11,7 @@ using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine {
-	public class AndroidJavaObject {
+	public class AndroidJavaObject : IDisposable {
 		protected string className;
 		readonly JsonElement? json;
 
@@ -37,6 +37,10 @@ namespace UnityEngine {
 
 		public T Call<T>(string method, params object[] args) {
 			return Answer<T>(method, args);
+		}
+
+		// There is no Java reference here to release.
+		public void Dispose() {
 		}
 	}
 
