@@ -583,15 +583,17 @@ public class DirectTapPluginAndroid: MonoBehaviour
         // A failure code that cannot be parsed is reported as GetErrorNoApplication.
         if (onFailedToReceiveAds != null)
         {
+            int parsedCause;
             try
             {
-                onFailedToReceiveAds(Convert.ToInt32(cause));
+                parsedCause = Convert.ToInt32(cause);
             }   
             catch
             {
                 Debug.Log("DIRECTTAP_UNITY Wrapper sends an incorrect cause ["+cause+"]");
-                onFailedToReceiveAds(DirectTapPluginAndroid.GetErrorNoApplication);
+                parsedCause = DirectTapPluginAndroid.GetErrorNoApplication;
             }
+            onFailedToReceiveAds(parsedCause);
         }
     }
     
