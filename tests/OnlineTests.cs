@@ -154,15 +154,12 @@ public class OnlineTests : IDisposable {
 
 	[Fact]
 	public void ClientAnswersReadyOnceFollowsTheMastersWallAndRejoinsAfterItsCooldown() {
-		using (Peer eve = Guest()) {
-			Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
-			WinRound();
-			Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
+		using (Peer eve = Challenger()) {
 			// No ClientReady before Eve's relay is there, and only one after it.
 			Play.Frames(60);
 			Assert.Null(eve.Find("rpc", "RPC_ClientReady"));
 			int view = eve.Id * 1000 + 1;
-			eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+			EvesRelay(eve, view);
 			Assert.Equal(Args("Bob", 100).ToJsonString(), eve.Next("rpc", "RPC_ClientReady")["args"].ToJsonString());
 			eve.Rpc(view, "RPC_SendFixedTimes", Enumerable.Repeat(3000, 20).ToArray());
 			Play.Until(() => GameManager.Instance.IsUpdatable());
@@ -183,13 +180,10 @@ public class OnlineTests : IDisposable {
 
 	[Fact]
 	public void ClientWhoseReadyCannotGoOutYetWaitsEvenWhenTheMasterIsReady() {
-		using (Peer eve = Guest()) {
-			Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
-			WinRound();
-			Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
+		using (Peer eve = Challenger()) {
 			// Eve's relay and wall times come before Bob's warning has shown, and the relay goes again.
 			int view = eve.Id * 1000 + 1;
-			eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+			EvesRelay(eve, view);
 			eve.Rpc(view, "RPC_SendFixedTimes", Enumerable.Repeat(3000, 20).ToArray());
 			eve.Send("destroy", "view", view);
 			Wait(() => Play.Printed("Received RPC: SendFixedTimes") && !PhotonManager.Instance.RpcRelay);
@@ -198,7 +192,7 @@ public class OnlineTests : IDisposable {
 			Assert.True(GameManager.Instance.IsPreparingNetworkMatch());
 			Assert.Null(eve.Find("rpc", "RPC_ClientReady"));
 			// Her next relay takes Bob's ready, and the duel starts.
-			eve.Send("inst", "prefab", "RPCRelay", "view", view + 1, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+			EvesRelay(eve, view + 1);
 			eve.Next("rpc", "RPC_ClientReady");
 			Play.Until(() => GameManager.Instance.IsUpdatable());
 		}
@@ -287,6 +281,20 @@ public class OnlineTests : IDisposable {
 		Play.ToArcade(8, 100);
 		eve.Next("entered");
 		return eve;
+	}
+
+	// Bob, in Eve's room, wins a round and prepares to duel her.
+	static Peer Challenger() {
+		Peer eve = Guest();
+		Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
+		WinRound();
+		Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
+		return eve;
+	}
+
+	// Eve, the master, instantiates her RPC relay (300) under the view.
+	static void EvesRelay(Peer eve, int view) {
+		eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
 	}
 
 	// Bob shoots the CPU; at the round's end he challenges Eve, who answers ClientReady (300).
