@@ -247,7 +247,7 @@ public class AudioManager : MonoBehaviour
         // removes about 0.0256 per frame. An ms of 0 makes the rate infinite, so the volume drops
         // to 0 on the first step.
         float secs = (float) ms / 1000;
-        float rate = ((float) volume) / secs;
+        float rate = volume / secs;
 
         while (volume > 0)
         {
@@ -302,7 +302,7 @@ public class AudioManager : MonoBehaviour
         float volumeTo = volume == -1 ? DEFAULT_BGM_VOLUME : volume;
 
         float secs = (float) ms / 1000;
-        float rate = (volumeTo) / secs;
+        float rate = volumeTo / secs;
         
         float v = volumeFrom;
         // A target of 0 ends the loop at once, and ms 0 reaches the target on the first step.

@@ -16,8 +16,8 @@ public class Elo {
 		bool won					// Score for player => won = 1, lost = 0
 	) {
 		float S = won ? 1 : 0;
-		float R1 = (float)playerRating;
-		float R2 = (float)opponentRating;
+		float R1 = playerRating;
+		float R2 = opponentRating;
 		
 		float Q1= Q(R1);
 		float Q2 = Q(R2);
@@ -33,7 +33,7 @@ public class Elo {
 	}
 	
 	private static float Q(float r) {
-		return (float)Mathf.Pow(10, r / D);
+		return Mathf.Pow(10, r / D);
 	}
 	
 	private static float E(float q1, float q2) {

@@ -48,16 +48,16 @@ public class GUIHealth : MonoBehaviour {
 
             {
                 widget.leftAnchor.target				= root;
-                widget.leftAnchor.Set(0.0f, (float)(baseLeft + i * ( width + margin )));
+                widget.leftAnchor.Set(0.0f, baseLeft + i * ( width + margin ));
 
                 widget.topAnchor.target					= root;
-                widget.topAnchor.Set(1.0f, (float)-top);
+                widget.topAnchor.Set(1.0f, -top);
 
                 widget.bottomAnchor.target				= root;
-                widget.bottomAnchor.Set(1.0f, (float)-( top + height ) );
+                widget.bottomAnchor.Set(1.0f, -( top + height ) );
 
                 widget.rightAnchor.target				= root;
-                widget.rightAnchor.Set(0.0f, (float)( baseLeft + i * ( width + margin ) + width ) );
+                widget.rightAnchor.Set(0.0f, baseLeft + i * ( width + margin ) + width );
 
                 widget.ResetAnchors();
             }

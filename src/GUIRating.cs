@@ -50,8 +50,8 @@ public class GUIRating : MonoBehaviour {
         var minValue														= 0;
         var maxValue														= 0;
         RatingLevels.GetRatingThresholds( rating, ref minValue, ref maxValue );
-        this.maxValue													= (float)maxValue;
-        this.minValue													= (float)minValue;
+        this.maxValue													= maxValue;
+        this.minValue													= minValue;
         prevValue															= rating;
 
         var progressBarValue											= ( prevValue -  this.minValue ) / ( this.maxValue - this.minValue );
@@ -81,8 +81,8 @@ public class GUIRating : MonoBehaviour {
 
         RatingLevels.GetRatingThresholds( (int)curValue, ref minValue, ref maxValue );
 
-        this.maxValue													= (float)maxValue;
-        this.minValue													= (float)minValue;
+        this.maxValue													= maxValue;
+        this.minValue													= minValue;
 
         overflowingUp													= curLevel > prevLevel;
 

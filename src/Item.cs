@@ -34,7 +34,7 @@ public abstract class Item : MonoBehaviour {
 
 		// Attached particles
 		effects = new ParticleSystem[1];
-		Transform effectPoint = transform.FindChild("HitPoint") as Transform;
+		Transform effectPoint = transform.FindChild("HitPoint");
 		effects [0] = AttachedParticleManager.Instance.AttachParticleSystem(AttachedParticleType.ItemHit, effectPoint, 0);
 	}
 	

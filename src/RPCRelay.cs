@@ -11,7 +11,7 @@ public sealed class RPCRelay : Photon.MonoBehaviour {
 	}
 
 	public void RemoteProcedureCall (string methodName, params object[] parameters) {
-		if ((PhotonNetwork.connectionStateDetailed == PeerState.Joined)) {
+		if (PhotonNetwork.connectionStateDetailed == PeerState.Joined) {
 			photonView.RPC("RPC_" + methodName, PhotonTargets.Others, parameters);
 			ConsoleLogger.Log("[RPC] Sending RPC: " + methodName);
 		}

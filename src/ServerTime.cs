@@ -9,7 +9,7 @@ public class ServerTime : MonoBehaviour
 {
     void OnGUI()
     {
-        GUILayout.BeginArea(new Rect((float)(Screen.width / 2 - 100), 0, 200, 30));
+        GUILayout.BeginArea(new Rect(Screen.width / 2 - 100, 0, 200, 30));
         GUILayout.Label(string.Format("Time Offset: {0}", PhotonNetwork.networkingPeer.ServerTimeInMilliSeconds - Environment.TickCount));
         if (GUILayout.Button("fetch"))
         {

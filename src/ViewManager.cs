@@ -69,9 +69,9 @@ public class ViewManager : MonoBehaviour
 			
 			// Randomize direction in each axis if it's free to move in that axis
 			
-			float randX = (UnityEngine.Random.Range(-1f, 1f));
-			float randY = (UnityEngine.Random.Range(-1f, 1f));
-			float randZ = (UnityEngine.Random.Range(-1f, 1f));
+			float randX = UnityEngine.Random.Range(-1f, 1f);
+			float randY = UnityEngine.Random.Range(-1f, 1f);
+			float randZ = UnityEngine.Random.Range(-1f, 1f);
 			
 			float intensity = shakeIntensity * rt;
 			// Each axis is scaled by one minus the root's forward component, so with forward
