@@ -18,8 +18,8 @@ public class DirectTapInterface : AdInterface
     public override void Init()
     {
         new Starter(APPLICATION_CODE)
-            .SetIconPosition("'bottom-right'")
-            .SetFullScreenOrientation(2)
+            .SetIconPosition(IconPositionBottomRight)
+            .SetFullScreenOrientation(FullScreenOrientationPortrait)
             .SetTestMode(TEST_MODE)
             .Start();
     }
@@ -28,7 +28,7 @@ public class DirectTapInterface : AdInterface
     {
         // Show a banner on the bottom.
         new Banner()
-            .SetBannerPosition("'bottom'")
+            .SetBannerPosition(BannerPositionBottom)
             .Show();
     }
 

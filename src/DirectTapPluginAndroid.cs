@@ -337,9 +337,10 @@ public class DirectTapPluginAndroid: MonoBehaviour
             }
             // Example: fullScreenOrientation 2 and iconSize 64 give "{'fullscreenOrientation':2,
             // 'iconSize':64}".
-            if(fullScreenOrientation == 1 || fullScreenOrientation == 2 || fullScreenOrientation == 3)
+            if(fullScreenOrientation == DirectTapPluginAndroid.FullScreenOrientationAuto || fullScreenOrientation == DirectTapPluginAndroid.FullScreenOrientationPortrait ||
+                fullScreenOrientation == DirectTapPluginAndroid.FullScreenOrientationLandscape)
             {
-                jsonWanted += "'fullscreenOrientation':" + fullScreenOrientation;
+                jsonWanted += JsonKeyFullScreenOrientation + ":" + fullScreenOrientation;
             }
             if(iconOrientation != null) 
             {
@@ -347,7 +348,7 @@ public class DirectTapPluginAndroid: MonoBehaviour
                 {
                     // Length > 1 means something follows the opening "{", so a comma is needed.
                     // Right after "{" the length is exactly 1, and the first entry gets no comma.
-                    jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + "'iconOrientation':" + iconOrientation;
+                    jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyIconOrientation + ":" + iconOrientation;
                 }
             }
             if(iconPosition != null)
@@ -357,35 +358,35 @@ public class DirectTapPluginAndroid: MonoBehaviour
                     DirectTapPluginAndroid.IconPositionBottomLeft, DirectTapPluginAndroid.IconPositionBottomRight};
                 if(values.Contains(iconPosition))
                 {
-                    jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + "'iconPosition':" + iconPosition;
+                    jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyIconPosition + ":" + iconPosition;
                 }
             }
             if(iconNumber != 0)
             {
-                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + "'iconNumber':" + iconNumber;
+                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyIconNumber + ":" + iconNumber;
             }
             if(iconSize != 0)
             {
-                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + "'iconSize':" + iconSize;
+                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyIconSize + ":" + iconSize;
             }
             // Unlike icon position, any non-null banner position is written as it stands.
             if(bannerPosition != null)
             {
-                jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + "'bannerPosition':" + bannerPosition;
+                jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyBannerPosition + ":" + bannerPosition;
             }
             // The value is written as the quoted text 'true' rather than a bare boolean. A false
             // value is left out entirely.
             if(bannerFitScreenWidth)
             {
-                jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + "'bannerFitScreenWidth':'true'";
+                jsonWanted +=  (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyBannerFitScreenWidth + ":'true'";
             }
             if(refreshTimeInterval != 0)
             {
-                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + "'refreshTimeInterval':" + refreshTimeInterval;
+                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyRefreshTimeInterval + ":" + refreshTimeInterval;
             }
             if(adNumber != 0)
             {
-                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + "'adNumber':" + adNumber;
+                jsonWanted += (jsonWanted.Length > 1 ? ", " : string.Empty) + JsonKeyAdNumber + ":" + adNumber;
             }
             // Adds the closing brace only when the opening brace was added. With no settings the
             // method returns an empty string.

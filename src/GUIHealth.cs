@@ -84,7 +84,7 @@ public class GUIHealth : MonoBehaviour {
             if ( !blockOn[i] ) {
                 setParticleColorAndSize(block, startColor, startSize);
                 block.startColor										= startColor;
-                block.startSize											= 0.0f;
+                block.startSize											= startSize;
             }
 
             healthBlocks[i].Play();

@@ -33,9 +33,9 @@ public abstract class Item : MonoBehaviour {
 		origPosition = rootTr.position;
 
 		// Attached particles
-		effects = new ParticleSystem[1];
+		effects = new ParticleSystem[(int)ParticleType.MAX];
 		Transform effectPoint = transform.FindChild("HitPoint");
-		effects [0] = AttachedParticleManager.Instance.AttachParticleSystem(AttachedParticleType.ItemHit, effectPoint, 0);
+		effects[(int)ParticleType.Hit] = AttachedParticleManager.Instance.AttachParticleSystem(AttachedParticleType.ItemHit, effectPoint, 0);
 	}
 	
 	// Update
@@ -83,7 +83,7 @@ public abstract class Item : MonoBehaviour {
 	public virtual void Hit () {
 		changeState(State.HIT);
 
-		AttachedParticleManager.Instance.PlayParticleSystem(effects[0], Die);
+		AttachedParticleManager.Instance.PlayParticleSystem(effects[(int)ParticleType.Hit], Die);
 
 		shake(0.35f, 400);
 	}
