@@ -309,8 +309,8 @@ public class AudioManager : MonoBehaviour
         while (v < volumeTo)
         {
             float t = SceneManager.RtDt;
-            float dec = rate * t;
-            v += dec;
+            float inc = rate * t;
+            v += inc;
             if (v > volumeTo)
             {
                 v = volumeTo;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// GUIR eaction time.
+/// GUI reaction time.
 /// </summary>
 public class GUIReactionTime : MonoBehaviour {
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// GUIR eady warning.
+/// GUI ready warning.
 /// </summary>
 public class GUIReadyWarning : MonoBehaviour {
 

@@ -132,8 +132,8 @@ public class PhotonManager : MonoBehaviour {
 				if (RoundManager.Instance.IsNetworkedMatch() && GameManager.Instance.IsNetworkPenalizable()) {
 					KPIValues.SendNetworkError(true, DisconnectCause.Exception);
 					if (currentOpponent != null) {
-						int ratingChange = Elo.CalculateNewRating(ShootoutPersistence.Instance.Rating, Instance.CurrentOpponent.Rating, false);
-						ShootoutPersistence.Instance.Rating = ratingChange;
+						int newRating = Elo.CalculateNewRating(ShootoutPersistence.Instance.Rating, currentOpponent.Rating, false);
+						ShootoutPersistence.Instance.Rating = newRating;
 						ShootoutPersistence.Instance.Save();
 					}
 				}
