@@ -331,7 +331,7 @@ public class DirectTapPluginAndroid: MonoBehaviour
             // fullScreenOrientation 7, the result is "{}".
             string jsonWanted = string.Empty;
             if(fullScreenOrientation != 0 || iconOrientation != null || iconPosition != null ||
-                iconNumber != 0 || iconSize != 0 || bannerPosition != null || bannerFitScreenWidth != false || refreshTimeInterval != 0 || adNumber != 0)
+                iconNumber != 0 || iconSize != 0 || bannerPosition != null || bannerFitScreenWidth || refreshTimeInterval != 0 || adNumber != 0)
             {
                 jsonWanted += "{";
             }

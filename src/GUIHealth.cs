@@ -64,7 +64,7 @@ public class GUIHealth : MonoBehaviour {
 
             healthBlocks[i]											= block.GetComponentInChildren<ParticleSystem>();
 
-            blockOn[i]													= ( i < prevHealth )? true : false;
+            blockOn[i]													= i < prevHealth;
         }
 
         iniSize																	= healthBlocks[0].startSize;

@@ -39,7 +39,7 @@ public class GUINameInput : MonoBehaviour {
     public void ConfirmName() {
         ShootoutPersistence.Instance.Nickname = nameInput.value;
         ShootoutPersistence.Instance.Save();
-        NameInput.Instance.ToTitleScene();;
+        NameInput.Instance.ToTitleScene();
     }
 
     public void FadeIn( System.Action onComplete = null ) {

@@ -240,7 +240,7 @@ public class GameManager : MonoBehaviour {
 	public void CancelNetworkMatch() {
 		if(SceneManager.GameSpeed != 1) {
 			ViewManager.Instance.StopBlur();
-			Instance.SetGameSpeed(1);
+			SetGameSpeed(1);
 		}
 		
 		GUIGame.Instance.ShowNetworkedMatchCancel();
