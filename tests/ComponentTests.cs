@@ -3,7 +3,6 @@
  * played over the relay's protocol.
  */
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -14,9 +13,8 @@ using UnityEngine;
 using Xunit;
 
 public class ComponentTests {
-	static readonly int port = new System.Random().Next(47000, 48000);
-	static StreamReader otherIn;
-	static StreamWriter otherOut;
+	static readonly int port = Play.FreePort();
+	static Peer other;
 
 	class Effect : ImageEffectBase {
 		public Material Made => material;
@@ -25,16 +23,6 @@ public class ComponentTests {
 	static void Fresh() {
 		Engine.Reset();
 		Play.Listen();
-	}
-
-	// Steps until done, giving the network time.
-	static void Wait(Func<bool> done) {
-		for (int i = 0; !done(); i++) {
-			Assert.True(i < 500, "timed out");
-			Thread.Sleep(10);
-			Engine.Step();
-		}
-		Assert.Empty(Engine.Errors);
 	}
 
 	static void Near(Vector3 expected, Vector3 actual) {
@@ -50,34 +38,15 @@ public class ComponentTests {
 		Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", was);
 	}
 
-	static void Talk(TcpClient other) {
-		other.ReceiveTimeout = 5000;
-		otherIn = new StreamReader(other.GetStream());
-		otherOut = new StreamWriter(other.GetStream()) { AutoFlush = true };
-	}
-
-	static void Say(string json) => otherOut.WriteLine(json);
-
-	// The next message of that kind to the other end.
-	static JsonObject Next(string op) {
-		JsonObject m;
-		do {
-			m = JsonNode.Parse(otherIn.ReadLine()).AsObject();
-		} while ((string)m["op"] != op);
-		return m;
-	}
-
-	// This game in a room with a second game; returns that one's actor id.
-	static int Room(string name) {
+	// This game in a room with a second game, the other one.
+	static void Room(string name) {
 		Connect(port);
-		Wait(() => PhotonNetwork.connected);
+		Play.Wait(() => PhotonNetwork.connected);
 		PhotonNetwork.CreateRoom(name, new RoomOptions { maxPlayers = 2 }, null);
-		Wait(() => PhotonNetwork.room != null);
-		Talk(new TcpClient("127.0.0.1", port));
-		int id = (int)Next("welcome")["id"];
-		Say("{\"op\":\"join\",\"room\":\"" + name + "\"}");
-		Wait(() => PhotonNetwork.room.playerCount == 2);
-		return id;
+		Play.Wait(() => PhotonNetwork.room != null);
+		other = new Peer("Other", port);
+		other.Send("join", "room", name);
+		Play.Wait(() => PhotonNetwork.room.playerCount == 2);
 	}
 
 	[Fact]
@@ -86,15 +55,15 @@ public class ComponentTests {
 		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
 		Connect(((IPEndPoint)server.LocalEndpoint).Port);
-		Talk(server.AcceptTcpClient());
-		Say("{\"op\":\"welcome\",\"id\":1,\"time\":" + (Environment.TickCount + 5000999) + "}");
+		other = new Peer(server.AcceptTcpClient());
+		other.Send("welcome", "id", 1, "time", Environment.TickCount + 5000999);
 		new GameObject("ServerTime").AddComponent<ServerTime>();
-		Wait(() => Play.Printed("label: Time Offset: 5000"));
+		Play.Wait(() => Play.Printed("label: Time Offset: 5000"));
 		Engine.Clicked = "fetch";
 		Engine.Step();
-		Next("time");
-		Say("{\"op\":\"time\",\"time\":" + (Environment.TickCount + 9000999) + "}");
-		Wait(() => Play.Printed("label: Time Offset: 9000"));
+		other.Next("time");
+		other.Send("time", "time", Environment.TickCount + 9000999);
+		Play.Wait(() => Play.Printed("label: Time Offset: 9000"));
 		server.Stop();
 	}
 
@@ -108,14 +77,14 @@ public class ComponentTests {
 		Room("allocator");
 		InputToEvent.inputHitPos = new Vector3(1, 0, 2);
 		alloc.AllocateManualPhotonView();
-		JsonObject rpc = Next("rpc");
+		JsonObject rpc = other.Next("rpc");
 		int id = (int)rpc["args"][0]["v"];
 		Assert.Equal("InstantiateRpc/7/true", rpc["method"] + "/" + rpc["view"] + "/" + rpc["buffered"]);
 		GameObject copy = GameObject.Find("Box(Clone)");
 		Assert.Equal(id, copy.GetPhotonView().viewID);
 		Assert.Equal(new Vector3(1, 5, 2), copy.transform.position);
 		Engine.SendMessage(copy, "OnClick");
-		rpc = Next("rpc");
+		rpc = other.Next("rpc");
 		Assert.Equal("DestroyRpc/" + id + "/true", rpc["method"] + "/" + rpc["view"] + "/" + rpc["buffered"]);
 		Engine.Step();
 		Assert.False(copy);
@@ -125,7 +94,7 @@ public class ComponentTests {
 		Assert.Equal(id, copy.GetPhotonView().viewID);
 		copy.GetComponent<OnClickDestroy>().DestroyByRpc = false;
 		Engine.SendMessage(copy, "OnClick");
-		Assert.Equal(id, (int)Next("destroy")["view"]);
+		Assert.Equal(id, (int)other.Next("destroy")["view"]);
 		Engine.Step();
 		Assert.False(copy);
 	}
@@ -134,9 +103,9 @@ public class ComponentTests {
 	public void MoveByKeysMovesOnlyTheOwnedCopy() {
 		Fresh();
 		Engine.Asset(new GameObject("Mover"), "Mover").AddComponent<MoveByKeys>();
-		int other = Room("move");
-		Say("{\"op\":\"inst\",\"prefab\":\"Mover\",\"view\":" + (other * 1000 + 1) + ",\"data\":[],\"pos\":[0,0,0],\"rot\":[0,0,0,1]}");
-		Wait(() => GameObject.Find("Mover(Clone)") != null);
+		Room("move");
+		other.Send("inst", "prefab", "Mover", "view", other.Id * 1000 + 1, "data", new int[0], "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+		Play.Wait(() => GameObject.Find("Mover(Clone)") != null);
 		Transform theirs = GameObject.Find("Mover(Clone)").transform;
 		Transform mine = PhotonNetwork.Instantiate("Mover", Vector3.zero, Quaternion.identity, 0, new object[0]).transform;
 		Engine.Keys.UnionWith(new[] { KeyCode.W, KeyCode.D });
@@ -153,7 +122,7 @@ public class ComponentTests {
 	public void PointedAtInfoLabelsTheViewUnderThePointer() {
 		Fresh();
 		Connect(port);
-		Wait(() => PhotonNetwork.connected);
+		Play.Wait(() => PhotonNetwork.connected);
 		new GameObject("Info").AddComponent<PointedAtGameObjectInfo>();
 		Engine.MousePosition = new Vector3(100, 200, 0);
 		InputToEvent.goPointedAt = new GameObject("Plain");

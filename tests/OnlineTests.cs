@@ -3,20 +3,14 @@
  * Photon stand-in's relay (JSON lines), on a loopback port of this class's own.
  */
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class OnlineTests : IDisposable {
-	static readonly int PORT = FreePort();
+	static readonly int PORT = Play.FreePort();
 	readonly string port = Environment.GetEnvironmentVariable("SHOOTOUT_RELAY_PORT");
 
 	// The first connect in this process opens the relay on the port; the game starts offline.
@@ -36,16 +30,16 @@ public class OnlineTests : IDisposable {
 	public void GamesMeetInARoomTheMasterLocksAndRetriesKeepTheirIntervals() {
 		Play.ToArcade(8, 100);
 		float connect = MsOf("DISCONNECTED -> CONNECTING");
-		Wait(() => PhotonNetwork.isMasterClient);
+		Play.Wait(() => PhotonNetwork.isMasterClient);
 		Assert.True(Play.Printed("No random room found; creating"));
 		Assert.True(Play.Printed("[label GUIGame/RoomName] " + PhotonNetwork.room.name + "(IS_MASTER: True)"));
 		Assert.InRange(MsOf("Retrying random join (closing current room)") - connect, 4990, 5040);
-		Wait(() => Play.Count("Created room") == 2);
+		Play.Wait(() => Play.Count("Created room") == 2);
 		// Eve joins; the master locks the room, and a room holds two.
-		using (Peer eve = new Peer("Eve"), carl = new Peer("Carl")) {
+		using (Peer eve = new Peer("Eve", PORT), carl = new Peer("Carl", PORT)) {
 			eve.Send("joinRandom");
 			Assert.Equal(PhotonNetwork.room.name, (string)eve.Next("joined")["room"]);
-			Wait(() => !PhotonNetwork.room.open);
+			Play.Wait(() => !PhotonNetwork.room.open);
 			carl.Send("joinRandom");
 			carl.Next("joinRandomFailed");
 		}
@@ -54,14 +48,14 @@ public class OnlineTests : IDisposable {
 		PhotonNetwork.Disconnect();
 		float lost = Time.time * 1000;
 		Assert.InRange(MsOf("Retrying connect to server") - lost, 2990, 3040);
-		Wait(() => PhotonNetwork.room != null);
+		Play.Wait(() => PhotonNetwork.room != null);
 	}
 
 	[Fact]
 	public void DuelIsSetUpOverTheRelayAndTheFasterShotWins() {
 		using (Peer eve = Host()) {
 			JsonObject[] challenge = Challenge(eve);
-			Assert.Equal(Args("Bob", 100).ToJsonString(), challenge[0]["data"].ToJsonString());
+			Assert.Equal(Peer.Args("Bob", 100).ToJsonString(), challenge[0]["data"].ToJsonString());
 			Assert.Equal(20, challenge[1]["args"][0]["v"].AsArray().Count);
 			Play.Until(() => GameManager.Instance.IsUpdatable());
 			Assert.True(Play.Printed("[tween ChallengerWarning/Label] forward"));
@@ -108,15 +102,15 @@ public class OnlineTests : IDisposable {
 		Challenge(eve);
 		Play.Until(() => GameManager.Instance.IsUpdatable());
 		eve.Dispose();
-		Wait(() => GameManager.Instance.IsCancelingNetworkMatch());
+		Play.Wait(() => GameManager.Instance.IsCancelingNetworkMatch());
 		Assert.True(Play.Printed("[tween NetworkMatchCancel/Label] forward"));
 		// The room stays locked through the cooldown, then opens again.
-		using (Peer carl = new Peer("Carl")) {
+		using (Peer carl = new Peer("Carl", PORT)) {
 			carl.Send("joinRandom");
 			carl.Next("joinRandomFailed");
 			Play.Until(() => !PhotonManager.Instance.CoolingDown);
 			JsonObject joined = null;
-			Wait(() => {
+			Play.Wait(() => {
 				carl.Send("joinRandom");
 				return (joined = carl.Find("joined")) != null;
 			});
@@ -132,7 +126,7 @@ public class OnlineTests : IDisposable {
 			WinRound();
 			Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
 			eve.Send("leave");
-			Wait(() => GameManager.Instance.IsCancelingNetworkMatch());
+			Play.Wait(() => GameManager.Instance.IsCancelingNetworkMatch());
 			Assert.True(PhotonNetwork.isMasterClient);
 			Assert.True(Play.Printed("[tween NetworkMatchCancel/Label] forward"));
 		}
@@ -148,7 +142,7 @@ public class OnlineTests : IDisposable {
 			Assert.False(PhotonNetwork.connected);
 			eve.Next("gone");
 			Engine.Broadcast("OnApplicationPause", false);
-			Wait(() => PhotonNetwork.room != null);
+			Play.Wait(() => PhotonNetwork.room != null);
 		}
 	}
 
@@ -160,7 +154,7 @@ public class OnlineTests : IDisposable {
 			Assert.Null(eve.Find("rpc", "RPC_ClientReady"));
 			int view = eve.Id * 1000 + 1;
 			EvesRelay(eve, view);
-			Assert.Equal(Args("Bob", 100).ToJsonString(), eve.Next("rpc", "RPC_ClientReady")["args"].ToJsonString());
+			Assert.Equal(Peer.Args("Bob", 100).ToJsonString(), eve.Next("rpc", "RPC_ClientReady")["args"].ToJsonString());
 			eve.Rpc(view, "RPC_SendFixedTimes", Enumerable.Repeat(3000, 20).ToArray());
 			Play.Until(() => GameManager.Instance.IsUpdatable());
 			float go = Time.time * 1000;
@@ -186,7 +180,7 @@ public class OnlineTests : IDisposable {
 			EvesRelay(eve, view);
 			eve.Rpc(view, "RPC_SendFixedTimes", Enumerable.Repeat(3000, 20).ToArray());
 			eve.Send("destroy", "view", view);
-			Wait(() => Play.Printed("Received RPC: SendFixedTimes") && !PhotonManager.Instance.RpcRelay);
+			Play.Wait(() => Play.Printed("Received RPC: SendFixedTimes") && !PhotonManager.Instance.RpcRelay);
 			Play.Until(() => Play.Printed("[sound] NewChallenger"));
 			Play.Frames(90);
 			Assert.True(GameManager.Instance.IsPreparingNetworkMatch());
@@ -265,17 +259,17 @@ public class OnlineTests : IDisposable {
 	// Bob (100) opens a room and Eve joins it; Bob locks it.
 	static Peer Host() {
 		Play.ToArcade(8, 100);
-		Wait(() => PhotonNetwork.isMasterClient);
-		Peer eve = new Peer("Eve");
+		Play.Wait(() => PhotonNetwork.isMasterClient);
+		Peer eve = new Peer("Eve", PORT);
 		eve.Send("joinRandom");
 		eve.Next("joined");
-		Wait(() => !PhotonNetwork.room.open);
+		Play.Wait(() => !PhotonNetwork.room.open);
 		return eve;
 	}
 
 	// Eve opens a room and Bob (100) joins it.
 	static Peer Guest() {
-		Peer eve = new Peer("Eve");
+		Peer eve = new Peer("Eve", PORT);
 		eve.Send("create", "room", "EVE", "max", 2);
 		eve.Next("created");
 		Play.ToArcade(8, 100);
@@ -286,7 +280,7 @@ public class OnlineTests : IDisposable {
 	// Bob, in Eve's room, wins a round and prepares to duel her.
 	static Peer Challenger() {
 		Peer eve = Guest();
-		Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
+		Play.Wait(() => Play.Printed("[label GUIGame/RoomName] EVE(IS_MASTER: False)"));
 		WinRound();
 		Play.Until(() => GameManager.Instance.IsPreparingNetworkMatch());
 		return eve;
@@ -294,7 +288,7 @@ public class OnlineTests : IDisposable {
 
 	// Eve, the master, instantiates her RPC relay (300) under the view.
 	static void EvesRelay(Peer eve, int view) {
-		eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
+		eve.Send("inst", "prefab", "RPCRelay", "view", view, "data", Peer.Args("Eve", 300), "pos", new[] { 0, 0, 0 }, "rot", new[] { 0, 0, 0, 1 });
 	}
 
 	// Bob shoots the CPU; at the round's end he challenges Eve, who answers ClientReady (300).
@@ -321,87 +315,5 @@ public class OnlineTests : IDisposable {
 
 	static float MsOf(string text) {
 		return MsOf(() => Play.Printed(text));
-	}
-
-	// Steps frames, giving the relay's threads time, until the condition holds.
-	static void Wait(Func<bool> condition) {
-		Play.Until(() => {
-			Thread.Sleep(1);
-			return condition();
-		});
-	}
-
-	static JsonArray Args(params object[] args) {
-		return new JsonArray(args.Select(a => (JsonNode)new JsonObject {
-			["op"] = a is int[] ? "ints" : a is int ? "int" : a is float ? "float" : "string",
-			["v"] = JsonSerializer.SerializeToNode(a)
-		}).ToArray());
-	}
-
-	static int FreePort() {
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
-
-	// The other game, speaking the relay's protocol.
-	class Peer : IDisposable {
-		readonly TcpClient tcp = new TcpClient("127.0.0.1", PORT);
-		readonly ConcurrentQueue<JsonObject> inbox = new ConcurrentQueue<JsonObject>();
-		readonly List<JsonObject> received = new List<JsonObject>();
-		readonly StreamWriter writer;
-		public readonly int Id;
-
-		public Peer(string name) {
-			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true };
-			StreamReader reader = new StreamReader(tcp.GetStream());
-			new Thread(() => {
-				try {
-					for (string line; (line = reader.ReadLine()) != null; ) {
-						inbox.Enqueue(JsonNode.Parse(line).AsObject());
-					}
-				}
-				catch (Exception) {
-				}
-			}) { IsBackground = true }.Start();
-			Id = (int)Next("welcome")["id"];
-			Send("name", "name", name);
-		}
-
-		public void Send(string op, params object[] pairs) {
-			JsonObject m = new JsonObject { ["op"] = op };
-			for (int i = 0; i < pairs.Length; i += 2) {
-				m[(string)pairs[i]] = JsonSerializer.SerializeToNode(pairs[i + 1]);
-			}
-			writer.WriteLine(m.ToJsonString());
-		}
-
-		public void Rpc(int view, string method, params object[] args) {
-			Send("rpc", "view", view, "method", method, "args", Args(args), "buffered", false);
-		}
-
-		// The first message of this kind (an RPC by its method) come so far, taken out.
-		public JsonObject Find(string op, string method = null) {
-			Thread.Sleep(1);
-			for (JsonObject m; inbox.TryDequeue(out m); ) {
-				received.Add(m);
-			}
-			JsonObject found = received.FirstOrDefault(m => (string)m["op"] == op && (method == null || (string)m["method"] == method));
-			received.Remove(found);
-			return found;
-		}
-
-		// Steps the game until such a message comes.
-		public JsonObject Next(string op, string method = null) {
-			JsonObject found = null;
-			Play.Until(() => (found = Find(op, method)) != null);
-			return found;
-		}
-
-		public void Dispose() {
-			tcp.Close();
-		}
 	}
 }

@@ -5,6 +5,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -16,11 +19,17 @@ public static class Play {
 	// Online play, once the tutorial is cleared, goes through a relay on a port of the tests' own.
 	static Play() {
 		if (Environment.GetEnvironmentVariable("SHOOTOUT_RELAY_PORT") == null) {
-			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			free.Start();
-			Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", ((System.Net.IPEndPoint)free.LocalEndpoint).Port.ToString());
-			free.Stop();
+			Environment.SetEnvironmentVariable("SHOOTOUT_RELAY_PORT", FreePort().ToString());
 		}
+	}
+
+	// A loopback port that nothing listens on now.
+	public static int FreePort() {
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
 	}
 
 	// A new start of the game from the splash scene, with these player prefs lines
@@ -76,6 +85,14 @@ public static class Play {
 			Engine.Step();
 			Assert.Empty(Engine.Errors);
 		}
+	}
+
+	// Steps frames, giving the relay's threads time, until the condition holds.
+	public static void Wait(Func<bool> condition) {
+		Until(() => {
+			Thread.Sleep(1);
+			return condition();
+		});
 	}
 
 	public static void Tap() {
